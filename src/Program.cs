@@ -58,8 +58,8 @@ namespace RoboMindEV3Upload
                         scpClient.Connect();
                         var inputfilepath = new FileInfo(options.InputFile);
                         var libfilepath = new FileInfo(options.LibFile);
-                        scpClient.Upload(inputfilepath, uploadfolder);
-                        scpClient.Upload(libfilepath, uploadfolder);
+                        scpClient.Upload(inputfilepath, uploadfolder + "/" + inputfilename);
+                        scpClient.Upload(libfilepath, uploadfolder + "/" + libfilename);
                         scpClient.Disconnect();
                     }
 

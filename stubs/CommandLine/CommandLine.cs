@@ -6,17 +6,12 @@ using System.Reflection;
 
 namespace CommandLine
 {
-    public class OptionAttribute : Attribute
+    public class OptionAttribute(char shortName, string longName) : Attribute
     {
-        public OptionAttribute(char shortName, string longName)
-        {
-            Name = "-" + shortName + "/--" + longName;
-        }
-
-        internal string Name { get; }
-        public bool Required { get; set; }
-        public string HelpText { get; set; }
-        public object DefaultValue { get; set; }
+        internal string Name = "-" + shortName + "/--" + longName;
+        public bool Required;
+        public string HelpText;
+        public object DefaultValue;
     }
 
     public class ParserStateAttribute : Attribute
@@ -38,9 +33,9 @@ namespace CommandLine
 
         public List<string> Errors { get; } = new List<string>();
 
-        internal static IEnumerable<(PropertyInfo Property, OptionAttribute Option)> Options(object options)
+        internal static List<(PropertyInfo Property, OptionAttribute Option)> Options(object options)
         {
-            return options.GetType().GetProperties().Select(p => (p, p.GetCustomAttribute<OptionAttribute>())).Where(o => o.Item2 != null);
+            return options.GetType().GetProperties().Select(p => (p, p.GetCustomAttribute<OptionAttribute>())).Where(o => o.Item2 != null).ToList();
         }
 
         internal static PropertyInfo State(object options)
@@ -51,43 +46,38 @@ namespace CommandLine
         public bool ParseArguments(string[] args, object options)
         {
             var state = new Parser();
-            var all = Options(options).ToList();
+            var all = Options(options);
             all.ForEach(o => o.Property.SetValue(options, o.Option.DefaultValue));
+            State(options).SetValue(options, state);
             var help = args.Contains("--help");
             for (var i = 0; i < args.Length && !help; i++)
             {
-                var match = all.FirstOrDefault(o => o.Option.Name.Split('/').Contains(args[i]));
-                if (match.Option == null)
+                var (property, option) = all.FirstOrDefault(o => o.Option.Name.Split('/').Contains(args[i]));
+                all.Remove((property, option));
+                if (option == null)
                 {
                     state.Errors.Add(args[i] + " is an unknown option.");
-                    continue;
                 }
-                all.Remove(match);
-                if (match.Property.PropertyType == typeof(bool))
+                else if (property.PropertyType == typeof(bool))
                 {
-                    match.Property.SetValue(options, true);
+                    property.SetValue(options, true);
                 }
                 else if (i + 1 < args.Length && !args[i + 1].StartsWith("-"))
                 {
-                    match.Property.SetValue(options, args[++i]);
+                    property.SetValue(options, args[++i]);
                 }
                 else
                 {
-                    state.Errors.Add(match.Option.Name + " option has no value.");
+                    state.Errors.Add(option.Name + " option has no value.");
                 }
             }
-            if (!help)
+            state.Errors.AddRange(all.Where(o => o.Option.Required && !help).Select(o => o.Option.Name + " required option is missing."));
+            if (!help && state.Errors.Count == 0)
             {
-                state.Errors.AddRange(all.Where(o => o.Option.Required).Select(o => o.Option.Name + " required option is missing."));
+                return true;
             }
-            State(options).SetValue(options, state);
-            if (help || state.Errors.Count > 0)
-            {
-                var usage = options.GetType().GetMethods().First(m => m.IsDefined(typeof(HelpOptionAttribute)));
-                Console.Error.Write(usage.Invoke(options, null));
-                return false;
-            }
-            return true;
+            Console.Error.Write(options.GetType().GetMethods().First(m => m.IsDefined(typeof(HelpOptionAttribute))).Invoke(options, null));
+            return false;
         }
     }
 }
@@ -96,19 +86,19 @@ namespace CommandLine.Text
 {
     public class HelpText
     {
-        private readonly List<string> preOptionsLines = new List<string>();
-        private readonly List<string> optionLines = new List<string>();
+        private List<string> errors;
+        private string preOptionsLines = "";
+        private string optionLines = "";
 
         public static HelpText AutoBuild(object options, Action<HelpText> onError)
         {
-            var help = new HelpText();
-            foreach (var o in Parser.Options(options))
+            var help = new HelpText { errors = ((IParserState)Parser.State(options).GetValue(options))?.Errors };
+            foreach (var (_, option) in Parser.Options(options))
             {
-                var required = o.Option.Required ? "Required. " : "";
-                help.optionLines.Add("  " + o.Option.Name.Replace("/", ", ").PadRight(18) + required + o.Option.HelpText);
+                var names = option.Name.Replace("/", ", ").PadRight(18);
+                help.optionLines += "  " + names + (option.Required ? "Required. " : "") + option.HelpText + "\n";
             }
-            help.optionLines.Add("  --help            Display this help screen.");
-            if (((IParserState)Parser.State(options).GetValue(options))?.Errors.Count > 0)
+            if (help.errors?.Count > 0)
             {
                 onError(help);
             }
@@ -118,17 +108,17 @@ namespace CommandLine.Text
         public static void DefaultParsingErrorsHandler(object options, HelpText current)
         {
             current.AddPreOptionsLine("ERROR(S):");
-            ((IParserState)Parser.State(options).GetValue(options)).Errors.ForEach(e => current.AddPreOptionsLine("  " + e));
+            current.errors.ForEach(e => current.AddPreOptionsLine("  " + e));
         }
 
         public void AddPreOptionsLine(string line)
         {
-            preOptionsLines.Add(line);
+            preOptionsLines += line + "\n";
         }
 
         public static implicit operator string(HelpText help)
         {
-            return string.Join(Environment.NewLine, help.preOptionsLines.Append("").Concat(help.optionLines)) + Environment.NewLine;
+            return help.preOptionsLines + "\n" + help.optionLines + "  --help            Display this help screen.\n";
         }
     }
 }
