@@ -66,7 +66,7 @@ namespace RoboMindEV3Upload
                 }
                 catch (Exception ex)
                 {
-                    Console.Error.WriteLine("RoboMindEV3Upload ERROR: {0}", ex.Message.ToString());
+                    Console.Error.WriteLine("RoboMindEV3Upload ERROR: {0}", ex.Message);
                 }
                 finally
                 {
